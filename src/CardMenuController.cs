@@ -100,7 +100,7 @@ public class CardMenuController : MonoBehaviour
 						if (i == 0)
 						{
 							GameController.instance.SetCurrentLevel(level);
-							parentController.StartPack(packId);
+							parentController.StartPack(packId, false);
 						}
 						else if (i == 1)
 						{

@@ -67,9 +67,9 @@ public class CreditsController : MonoBehaviour
 	{
 		if (starting)
 		{
-			// The scene changes only after the fade reaches Default, and button input stops once
+			// The scene changes only after the fade ends (None), and button input stops once
 			// leaving has begun.
-			if (transition.getState() == TransitionController.State.Default)
+			if (transition.getState() == TransitionController.State.None)
 			{
 				Application.LoadLevel("PackSelection");
 			}

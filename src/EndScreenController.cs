@@ -38,7 +38,7 @@ public class EndScreenController : MonoBehaviour
 	
 	private void Start()
 	{	
-		// A fade-out reveals the screen. Leaving later waits for a fade-in to reach MidWay.
+		// A fade-out reveals the screen. Leaving later waits for a fade-in to end (None).
 		transition.Fade (TransitionController.State.FadeOut);
 		// Cleared so that the end screen is not requested again for this run.
 		GameController.instance.shouldStartEndScreen = false;
@@ -86,7 +86,7 @@ public class EndScreenController : MonoBehaviour
 		// Gotta handle the social buttons before the transition and the clicking shortcut
 		UpdateSocialButtons();
 		
-		if (transition.getState () == TransitionController.State.MidWay && shouldDisplayText)
+		if (transition.getState () == TransitionController.State.None && shouldDisplayText)
 		{
 			shouldDisplayText = false;
 		}
@@ -95,9 +95,9 @@ public class EndScreenController : MonoBehaviour
 			transition.Fade (TransitionController.State.FadeIn);
 			starting = true;
 		}
-		// The scene changes only once the fade-in reaches MidWay, so the screen is covered. Reset
+		// The scene changes only once the fade-in ends (None), so the screen is covered. Reset
 		// clears the run counters before the pack is marked finished and the next one is queued.
-		if (starting && transition.getState () == TransitionController.State.MidWay)
+		if (starting && transition.getState () == TransitionController.State.None)
 		{
 			GameController.instance.Reset();
 			

@@ -467,7 +467,7 @@ public class GameController : MonoBehaviour
 	
 	public bool IsPackFinished(int pack)
 	{
-		return true;
+		return PlayerPrefs.GetString("packFinished" + pack) == "true";
 	}
 	
 	/// <summary>

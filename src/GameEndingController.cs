@@ -90,7 +90,7 @@ public class GameEndingController : MonoBehaviour {
         if (GameController.instance.getPlatform() == "ios") {
             Utils.ReportAchievement("thirdPack");
         } else if (GameController.instance.getPlatform() == "android") {
-            Utils.ReportAchievement("ACHIEVEMENT_ID_PLACEHOLDER");
+            Utils.ReportAchievement("ANDROID_ACHIEVEMENT_THIRD_PACK");
         }
 
         // Apply social button layout
@@ -175,7 +175,7 @@ public class GameEndingController : MonoBehaviour {
         }
         // The scene changes only once the fade-in has finished, so the screen is fully covered
         // before loading.
-        if (starting && transition.getState() == TransitionController.State.Finished) {
+        if (starting && transition.getState() == TransitionController.State.None) {
             GameController.instance.Reset();
             // Reset runs before the next pack is unlocked, then the pack selection scene loads.
             GameController.instance.UnlockNextPack();

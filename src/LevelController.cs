@@ -57,7 +57,7 @@ public class LevelController : MonoBehaviour
 	{
 		if (restarting || finishing)
 		{
-			if (transition.getState() == TransitionController.State.FadeOut)
+			if (transition.getState() == TransitionController.State.None)
 			{
 				// The end screen takes precedence over both restart and finish once the game flags
 				// it.
@@ -91,7 +91,7 @@ public class LevelController : MonoBehaviour
 			}
 		}
 
-		if (exiting && transition.getState() == TransitionController.State.FadeOut)
+		if (exiting && transition.getState() == TransitionController.State.None)
 		{
 			Application.LoadLevel("PackSelection");
 		}
@@ -476,5 +476,6 @@ public class LevelController : MonoBehaviour
     public static void DoveCollected()
     {
 		GameController.instance.doveCollectedInLevel++;
+		instance.dovesCounter.DoveCollected();
     }
 }

@@ -172,7 +172,7 @@ public class PackSelectionController : MonoBehaviour {
 		
 		// transiting to game stuff
 		if(starting || credits) {
-			if(transition.getState() == TransitionController.State.Static) {
+			if(transition.getState() == TransitionController.State.None) {
 				if(starting) {
 					Application.LoadLevel("Level");
 				}

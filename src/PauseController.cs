@@ -46,7 +46,7 @@ public class PauseController : MonoBehaviour {
 		SpriteRenderer renderer = (SpriteRenderer) GetComponent<Renderer>();
 		renderer.sprite = cogButtonStates[0];
 		// Cog and Escape are ignored while a level transition is running.
-		if (level.transition.getState() == LevelTransition.State.doNothing)
+		if (level.transition.getState() == TransitionController.State.None)
 		{
 			Vector2 inputPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 			if (Input.GetMouseButton(0) && GetComponent<Collider2D>().OverlapPoint(inputPos))
@@ -197,7 +197,7 @@ public class PauseController : MonoBehaviour {
 	{
 		// pauseStatus is not read, so both leaving and returning to the app show the menu and
 		// freeze time.
-		if (level.transition.getState() == LevelTransition.State.doNothing)
+		if (level.transition.getState() == TransitionController.State.None)
 		{
 			DisplayPauseMenu();
 			Time.timeScale = 0;

@@ -44,7 +44,7 @@ public class TouchTutorialController : MonoBehaviour
 
 	void Update()
 	{
-		if (player.getState() == PlayerController.State.None
+		if (player.getState() == PlayerController.PlayerState.None
 			&& GameController.instance.getCurrentLevel() == 0
 			&& GameController.instance.GetCurrentPack() == 0)
 		{
