@@ -58,12 +58,12 @@ public static class Game
 		Engine.Send("OnApplicationPause", true);
 	}
 
-	/// <summary>The camera, then each active object in view with an enabled renderer; alike ones share a line.</summary>
+	/// <summary>The camera, then each active object in view (or half a unit beyond) with an enabled renderer; alike ones share a line.</summary>
 	public static string Look()
 	{
 		Camera camera = Camera.main;
 		Vector3 origin = camera.transform.position;
-		float halfHeight = camera.orthographicSize + 0.16f, halfWidth = camera.orthographicSize * Screen.width / Screen.height + 0.16f;
+		float halfHeight = camera.orthographicSize + 0.5f, halfWidth = camera.orthographicSize * Screen.width / Screen.height + 0.5f;
 		Dictionary<string, List<string>> seen = new Dictionary<string, List<string>>();
 		foreach (GameObject obj in Engine.objects)
 		{

@@ -81,7 +81,7 @@ public static class Scenes
 		camera = new GameObject("camera");
 		camera.tag = "MainCamera";
 		camera.transform.position = new Vector3(0, 0, -10);
-		camera.AddComponent<Camera>().orthographicSize = 1.0f;
+		camera.AddComponent<Camera>().orthographicSize = 1.8f;
 		new GameObject("gameController").AddComponent<GameController>();
 		TransitionController transition = new GameObject("transition").AddComponent<TransitionController>();
 		transition.camera = camera;
@@ -132,7 +132,7 @@ public static class Scenes
 		Art("title", 0, 0).AddComponent<TitleScreenController>().transition = transition;
 	}
 
-	public const float PackSpacing = 3.5f;
+	public const float PackSpacing = 3.4f;
 
 	private static void PackSelection()
 	{
@@ -176,6 +176,7 @@ public static class Scenes
 			card.doveIcon = Art("doveIcon", 0, -0.4f, info);
 		}
 		GameObject adsPanel = packs.pack[4] = Art("ads", PackSpacing * 4, 0.1f, strip.transform, null);
+		adsPanel.AddComponent<BoxCollider2D>().size = new Vector2(2.0f, 1.2f);
 		packs.ads = adsPanel.AddComponent<AdsBoxController>();
 		packs.ads.ads = adsPanel.AddComponent<Ads>();
 		packs.moreRalnozoButton = Button("moreGames", 0, -0.6f, packs.moreRalnozoButtonStates = Frames("moreRalnozoButtonStates", 2), adsPanel.transform);
@@ -278,9 +279,11 @@ public static class Scenes
 		pause.level = level;
 		pause.cogButtonStates = Frames("cogButtonStates", 2);
 		pause.stripePrefab = Prefab("stripe");
-		pause.exitPrefab = Prefab("exit", "Untagged", 0.24f);
-		pause.restartPrefab = Prefab("restart", "Untagged", 0.24f);
-		pause.playPrefab = Prefab("play", "Untagged", 0.24f);
+		pause.exitPrefab = Prefab("exit");
+		pause.restartPrefab = Prefab("restart");
+		pause.playPrefab = Prefab("play");
+		foreach (GameObject button in new[] { pause.exitPrefab, pause.restartPrefab, pause.playPrefab })
+			button.AddComponent<BoxCollider2D>().size = new Vector2(0.24f, 0.24f);
 		pause.exitButtonStates = Frames("exitButtonStates", 2);
 		pause.restartButtonStates = Frames("restartButtonStates", 2);
 		pause.startButtonStates = Frames("startButtonStates", 2);

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -54,13 +55,22 @@ public static class Utils
 		SignInStateUpdated(false);
 	}
 
+	/// <summary>
+	/// The live pack selection rebuilds its dropdown on the next frame, outside the loop over its items.
+	/// </summary>
 	private static void SignInStateUpdated(bool signedIn)
 	{
 		PackSelectionUIController ui = Object.FindObjectOfType<PackSelectionUIController>();
 		if (ui)
 		{
-			ui.GoogleServicesStateUpdated();
+			ui.StartCoroutine(UpdateNextFrame(ui));
 		}
+	}
+
+	private static IEnumerator UpdateNextFrame(PackSelectionUIController ui)
+	{
+		yield return null;
+		ui.GoogleServicesStateUpdated();
 	}
 
 	public static bool IsPlayerSignedIn()

@@ -61,6 +61,7 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Time.deltaTime = Time.timeScale / 60f;
+			KeyValuePair<MonoBehaviour, IEnumerator>[] due = routines.ToArray();
 			List<MonoBehaviour> live = Live();
 			foreach (MonoBehaviour behaviour in live)
 				Awake(behaviour);
@@ -80,7 +81,7 @@ namespace UnityEngine
 			}
 			foreach (MonoBehaviour behaviour in live)
 				Call(behaviour, "Update");
-			foreach (KeyValuePair<MonoBehaviour, IEnumerator> routine in routines.ToArray())
+			foreach (KeyValuePair<MonoBehaviour, IEnumerator> routine in due)
 			{
 				if (Time.time >= resumeAt[routine.Value])
 				{

@@ -32,7 +32,7 @@ namespace UnityEngine
 
 		public override string ToString()
 		{
-			return string.Format(CultureInfo.InvariantCulture, "({0:0.00}, {1:0.00})", x, y);
+			return string.Format(CultureInfo.InvariantCulture, "({0:0.00}, {1:0.00})", System.Math.Round(x, 2) + 0.0, System.Math.Round(y, 2) + 0.0);
 		}
 	}
 
