@@ -111,7 +111,7 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		public static System.Random source = new System.Random();
+		private static System.Random source = new System.Random();
 
 		public static float value { get { return (float)source.NextDouble(); } }
 		public static int Range(int min, int max) { return source.Next(min, max); }

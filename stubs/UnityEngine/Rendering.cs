@@ -15,8 +15,7 @@ namespace UnityEngine
 
 	public enum FilterMode
 	{
-		Point,
-		Bilinear
+		Point
 	}
 
 	public class Sprite : Object
