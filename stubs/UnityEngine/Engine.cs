@@ -86,6 +86,7 @@ namespace UnityEngine
 				if (Time.time >= resumeAt[routine.Value])
 				{
 					routines.Remove(routine);
+					resumeAt.Remove(routine.Value);
 					if (Alive(routine.Key))
 						Resume(routine.Key, routine.Value);
 				}
