@@ -33,11 +33,18 @@ public static class Scenes
 		return frames;
 	}
 
-	private static GameObject Art(string name, float x, float y, Transform parent = null, Sprite sprite = null, bool shown = true)
+	/// <summary>A new object at (x, y) from its parent, or from the origin.</summary>
+	private static GameObject Place(string name, float x, float y, Transform parent = null)
 	{
 		GameObject obj = new GameObject(name);
 		obj.transform.position = parent != null ? parent.position + new Vector3(x, y) : new Vector3(x, y);
 		obj.transform.parent = parent;
+		return obj;
+	}
+
+	private static GameObject Art(string name, float x, float y, Transform parent = null, Sprite sprite = null, bool shown = true)
+	{
+		GameObject obj = Place(name, x, y, parent);
 		SpriteRenderer renderer = obj.AddComponent<SpriteRenderer>();
 		renderer.sprite = sprite ?? Blank(name);
 		renderer.enabled = shown;
@@ -53,9 +60,7 @@ public static class Scenes
 
 	private static TextMesh Text(string name, float x, float y, Transform parent = null)
 	{
-		GameObject obj = new GameObject(name);
-		obj.transform.position = parent != null ? parent.position + new Vector3(x, y) : new Vector3(x, y);
-		obj.transform.parent = parent;
+		GameObject obj = Place(name, x, y, parent);
 		obj.AddComponent<Renderer>();
 		return obj.AddComponent<TextMesh>();
 	}
@@ -160,9 +165,7 @@ public static class Scenes
 			packs.doveCount[i] = Text("doveCount" + (i + 1), 0, -0.6f, cart);
 			packs.packBack[i] = Art("lidBack" + (i + 1), 0, 0, cart);
 			packs.packFront[i] = Art("lidFront" + (i + 1), 0, 0, cart);
-			CardMenuController card = packs.cardMenu[i] = new GameObject("card" + (i + 1)).AddComponent<CardMenuController>();
-			card.transform.position = cart.position;
-			card.transform.parent = cart;
+			CardMenuController card = packs.cardMenu[i] = Place("card" + (i + 1), 0, 0, cart).AddComponent<CardMenuController>();
 			card.packId = i;
 			card.digitSprites = digits;
 			card.play = Button("play", 0.3f, -0.35f, card.playStates = Frames("playStates", 2), cart);

@@ -13,6 +13,7 @@ namespace UnityEngine
 		private static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		private static List<KeyValuePair<MonoBehaviour, IEnumerator>> routines = new List<KeyValuePair<MonoBehaviour, IEnumerator>>();
 		private static Dictionary<IEnumerator, float> resumeAt = new Dictionary<IEnumerator, float>();
+		private static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		private static string pendingScene;
 
 		public static void Register(string scene, Action build)
@@ -142,7 +143,9 @@ namespace UnityEngine
 
 		private static void Call(MonoBehaviour behaviour, string name, params object[] args)
 		{
-			MethodInfo method = behaviour.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			string key = behaviour.GetType().FullName + "." + name;
+			if (!methods.TryGetValue(key, out MethodInfo method))
+				methods[key] = method = behaviour.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			if (method != null && method.GetParameters().Length == args.Length && (name == "Awake" || Alive(behaviour)))
 			{
 				try
