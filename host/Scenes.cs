@@ -142,6 +142,9 @@ public static class Scenes
 	private static void PackSelection()
 	{
 		TransitionController transition = Common(out GameObject camera);
+		// The title's collider is one view wide (PackSelectionController.Start): cart 1 stands a view width
+		// and half a cart beyond the title, out of its reach.
+		float titleGap = 2 * Camera.main.orthographicSize * Screen.width / Screen.height + 0.5f;
 		GameObject strip = new GameObject("packs");
 		PackSelectionController packs = strip.AddComponent<PackSelectionController>();
 		packs.transition = transition;
@@ -160,7 +163,7 @@ public static class Scenes
 		Sprite[] digits = Frames("digitSprites", 10);
 		for (int i = 0; i < 3; i++)
 		{
-			Transform cart = (packs.pack[i + 1] = Art("cart" + (i + 1), PackSpacing * (i + 1), 0, strip.transform, packs.cartSprite[i])).transform;
+			Transform cart = (packs.pack[i + 1] = Art("cart" + (i + 1), titleGap + PackSpacing * i, 0, strip.transform, packs.cartSprite[i])).transform;
 			cart.gameObject.AddComponent<BoxCollider2D>();
 			packs.doveCount[i] = Text("doveCount" + (i + 1), 0, -0.6f, cart);
 			packs.packBack[i] = Art("lidBack" + (i + 1), 0, 0, cart);
@@ -175,10 +178,10 @@ public static class Scenes
 			Transform info = (card.levelInfo = Art("levelInfo", 0, 0.3f, cart, Blank("levelInfo"))).transform;
 			card.packNumber = Art("packNumber", -0.1f, 0, info);
 			card.levelNumber = new GameObject[] { Art("levelNumber", 0.05f, -0.25f, info), Art("levelNumber", 0.13f, -0.25f, info) };
-			card.doveCountLabel = Text("doveCountLabel", 0.1f, -0.4f, info).gameObject;
+			card.doveCountLabel = Text("doveCountLabel", 0.4f, 0.21f, info).gameObject;
 			card.doveIcon = Art("doveIcon", 0, -0.4f, info);
 		}
-		GameObject adsPanel = packs.pack[4] = Art("ads", PackSpacing * 4, 0.1f, strip.transform, null);
+		GameObject adsPanel = packs.pack[4] = Art("ads", titleGap + PackSpacing * 3, 0.1f, strip.transform, null);
 		adsPanel.AddComponent<BoxCollider2D>().size = new Vector2(2.0f, 1.2f);
 		packs.ads = adsPanel.AddComponent<AdsBoxController>();
 		packs.ads.ads = adsPanel.AddComponent<Ads>();

@@ -23,8 +23,11 @@ public class JobTests
 	public void PackSelectionScrollsShowsDoveCountsAndLocksPacks()
 	{
 		Play.Launch("PackSelection", "levelUnlocked_0_0=1\ndoveCollectedInLevel_0_0=5\n");
-		Game.Touch(0, 0);
+		Game.Touch(3, 0);
 		Game.Wait(60);
+		Game.Touch(-2, 0);
+		Game.Wait(60);
+		Assert.Equal(0, Play.Count("scene: Level"));
 		string look = Game.Look();
 		Assert.Contains("cart1 cartSprite[0] at (0.00, 0.00)", look);
 		Assert.Contains("doveCount1 \"5/88\"", look);
