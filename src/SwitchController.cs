@@ -28,6 +28,10 @@ public class SwitchController : MonoBehaviour
 		foreach (Tile tile in parent.connection)
 		{
 			tile.tileObject.collider2D.enabled = false;
+			if (tile.shadow)
+			{
+				tile.shadow.renderer.enabled = false;
+			}
 			GateTileController gateTile = tile.tileObject.GetComponent<GateTileController>();
 			if (gateTile != null)
 			{
@@ -52,6 +56,10 @@ public class SwitchController : MonoBehaviour
 		{
 			tile.tileObject.SetActive(true);
 			tile.tileObject.collider2D.enabled = true;
+			if (tile.shadow)
+			{
+				tile.shadow.renderer.enabled = true;
+			}
 			GateTileController gateTile = tile.tileObject.GetComponent<GateTileController>();
 			if (gateTile != null)
 			{

@@ -10,7 +10,7 @@ public class TileMap : MonoBehaviour
 
 	protected int width;
 	protected int height;
-	protected Tile[] tiles;
+	protected Tile[] tiles = new Tile[0];
 	protected int current;
 	protected float time;
 
@@ -84,7 +84,7 @@ public class TileMap : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Merges each row's runs of static solid tiles of one tag (no path, no connection, no script) into
+	/// Merges each row's runs of static solid tiles of one tag (no path, connection, script or rotation) into
 	/// the first tile's collider, so that fewer colliders remain.
 	/// </summary>
 	public void simplify()
@@ -122,7 +122,7 @@ public class TileMap : MonoBehaviour
 	private bool IsStatic(int i, bool[] linked)
 	{
 		Tile tile = tiles[i];
-		return tile && tile.path == null && tile.connection == null && !linked[i]
+		return tile && tile.path == null && tile.connection == null && !linked[i] && tile.tileObject.transform.eulerAngles.z == 0
 			&& tile.tileObject.collider2D is BoxCollider2D && !tile.tileObject.collider2D.isTrigger
 			&& tile.tileObject.GetComponent<MonoBehaviour>() == null;
 	}

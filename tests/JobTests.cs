@@ -276,6 +276,9 @@ public class JobTests
 		Play.WaitFor("scene: Level");
 		Assert.Equal(0, GameController.instance.GetDoveCollectedInLevel(0, 0));
 		Assert.False(GameController.instance.IsDoveCountSavedInLevel(0, 0));
+		Play.Launch("PackSelection", "", "<levels w=\"4\" h=\"3\"><active>wall:4</active></levels>");
+		Game.Wait(30);
+		Assert.Null(LevelController.getActiveMap().getTile(0, 0));
 	}
 
 	[Fact]

@@ -83,7 +83,7 @@ public class RuleTests
 	[Fact]
 	public void LevelFileGivesLayersRotationsPathsConnectionsAndMergedWalls()
 	{
-		Play.Launch("PackSelection", "", "<level w=\"6\" h=\"3\"><active>wall:2,spike@90,gate,lock,wall,-,start,key,-,moving,unknown,wall:6</active>"
+		Play.Launch("PackSelection", "", "<level w=\"6\" h=\"3\"><active>wall:2,spike@90,gate,lock,wall,-,start,switch,-,moving,unknown,wall:6</active>"
 			+ "<path x=\"4\" y=\"1\" pts=\"4,1;1,1\"/><conn mx=\"2\" my=\"1\" sx=\"3\" sy=\"0\"/><conn mx=\"2\" my=\"1\" sx=\"4\" sy=\"0\"/></level>");
 		Game.Wait(1);
 		TileMap map = LevelController.getActiveMap();
@@ -91,10 +91,10 @@ public class RuleTests
 		Assert.Null(map.getTile(5, 1));
 		Assert.Equal(270, map.getTile(2, 0).tileObject.transform.eulerAngles.z);
 		Assert.Equal("Start", map.getTile(1, 1).tileObject.tag);
-		Tile key = map.getTile(2, 1);
-		Assert.Equal(new[] { map.getTile(3, 0), map.getTile(4, 0) }, key.connection);
-		Assert.True(key.connection[0].shadow && key.connection[1].shadow);
-		Assert.Same(key, map.getTile(key.tileObject.transform.position + new Vector3(0.08f, 0.08f)));
+		Tile switchTile = map.getTile(2, 1);
+		Assert.Equal(new[] { map.getTile(3, 0), map.getTile(4, 0) }, switchTile.connection);
+		Assert.True(switchTile.connection[0].shadow && switchTile.connection[1].shadow);
+		Assert.Same(switchTile, map.getTile(switchTile.tileObject.transform.position + new Vector3(0.08f, 0.08f)));
 		Assert.Equal(0.96f, ((BoxCollider2D)map.getTile(0, 2).tileObject.collider2D).size.x, 3);
 		Assert.False(map.getTile(5, 2).tileObject.collider2D.enabled);
 		Assert.Equal(0.32f, ((BoxCollider2D)map.getTile(0, 0).tileObject.collider2D).size.x, 3);
@@ -102,6 +102,9 @@ public class RuleTests
 		Vector3 moving = map.getTile(4, 1).tileObject.transform.position;
 		Game.Wait(30);
 		Assert.True(map.getTile(4, 1).tileObject.transform.position.x < moving.x - 0.1f);
+		Play.TakeOff();
+		Play.WaitFor("sound: sfx/gate");
+		Assert.False(switchTile.connection[0].shadow.renderer.enabled);
 	}
 
 	[Fact]
