@@ -40,10 +40,9 @@ public static class Game
 
 	private static void Finger(float x, float y, bool down, bool held, bool up)
 	{
-		Camera camera = Camera.main;
-		float halfHeight = camera.orthographicSize, halfWidth = halfHeight * Screen.width / Screen.height;
-		Vector3 origin = camera.transform.position;
-		Input.SetMouse(new Vector3(((x - origin.x) / halfWidth + 1) / 2 * Screen.width, ((y - origin.y) / halfHeight + 1) / 2 * Screen.height), down, held, up);
+		Vector2 half = Utils.GetCorner(Utils.Corner.TopRight);
+		Vector3 origin = Camera.main.transform.position;
+		Input.SetMouse(new Vector3(((x - origin.x) / half.x + 1) / 2 * Screen.width, ((y - origin.y) / half.y + 1) / 2 * Screen.height), down, held, up);
 		Engine.Frame();
 	}
 
@@ -63,7 +62,8 @@ public static class Game
 	{
 		Camera camera = Camera.main;
 		Vector3 origin = camera.transform.position;
-		float halfHeight = camera.orthographicSize + 0.5f, halfWidth = camera.orthographicSize * Screen.width / Screen.height + 0.5f;
+		Vector2 half = Utils.GetCorner(Utils.Corner.TopRight);
+		float halfHeight = half.y + 0.5f, halfWidth = half.x + 0.5f;
 		Dictionary<string, List<string>> seen = new Dictionary<string, List<string>>();
 		foreach (GameObject obj in Engine.objects)
 		{

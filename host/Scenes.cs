@@ -144,7 +144,7 @@ public static class Scenes
 		TransitionController transition = Common(out GameObject camera);
 		// The title's collider is one view wide (PackSelectionController.Start): cart 1 stands a view width
 		// and half a cart beyond the title, out of its reach.
-		float titleGap = 2 * Camera.main.orthographicSize * Screen.width / Screen.height + 0.5f;
+		float titleGap = 2 * Utils.GetCorner(Utils.Corner.TopRight).x + 0.5f;
 		GameObject strip = new GameObject("packs");
 		PackSelectionController packs = strip.AddComponent<PackSelectionController>();
 		packs.transition = transition;
