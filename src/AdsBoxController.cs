@@ -48,8 +48,13 @@ public class AdsBoxController : MonoBehaviour
 		{
 			if (Time.timeSinceLevelLoad - startDisplayingAdTime > adDisplayTime)
 			{
-				// Wraps to 0 after the last unit, so with 3 units the order is 0, 1, 2, 0.
-				currentAdId = (currentAdId + 1) % ads.units.Count;
+				// Wraps to 0 after the last unit, so with 3 units the order is 0, 1, 2, 0; a unit with
+				// no image yet is passed over.
+				do
+				{
+					currentAdId = (currentAdId + 1) % ads.units.Count;
+				}
+				while (ads.units[currentAdId].image == null);
 				AdUnit unit = ads.units[currentAdId];
 				if (unit.image != null)
 				{
@@ -83,9 +88,11 @@ public class AdsBoxController : MonoBehaviour
 		texture.filterMode = FilterMode.Point;
 		spriteRenderer.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100);
 		transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
-		// A new BoxCollider2D is added on every call and sized to the sprite bounds in world units
-		// at 100 pixels per unit.
-		BoxCollider2D collider = gameObject.AddComponent<BoxCollider2D>() as BoxCollider2D;
+		// The one BoxCollider2D, added on the first call, is sized to the sprite bounds in world
+		// units at 100 pixels per unit.
+		BoxCollider2D collider = GetComponent<BoxCollider2D>();
+		if (collider == null)
+			collider = gameObject.AddComponent<BoxCollider2D>() as BoxCollider2D;
 		collider.size = new Vector2(spriteRenderer.sprite.bounds.size.x, spriteRenderer.sprite.bounds.size.y);
 	}
 

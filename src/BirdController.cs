@@ -63,6 +63,10 @@ public class BirdController : MonoBehaviour
 		{
 			transform.localScale = new Vector3(-1.0f, 1.0f, 1.0f);
 		}
+		else if (forcedFlip != 0)
+		{
+			transform.localScale = new Vector3(forcedFlip, 1.0f, 1.0f);
+		}
 		// The collider stays off until the dove is collected and is switched off again in Reset.
 		collider2D.enabled = false;
 		shadow = Instantiate(shadowPrefab) as GameObject;

@@ -36,7 +36,7 @@ public class FollowingTileController : MonoBehaviour
 	
 	private void Update()
 	{	
-		if (parent.path != null)
+		if (parent != null && parent.path != null)
 		{
 			// Samples the path one step ahead and one step behind the current parameter.
 			Vector2 t1 = parent.path.getPosition(t + (speed * Time.deltaTime));
@@ -47,9 +47,9 @@ public class FollowingTileController : MonoBehaviour
 			float d1 = Vector2.Distance (p, t1);
 			float d2 = Vector2.Distance (p, t2);
 			
-			// When the forward sample is farther from the player, the sign of acceleration flips.
-			// The sign persists across frames.
-			if (d1 > d2)
+			// Acceleration points toward the player: against the motion while the next sample is the
+			// farther one, along it otherwise.
+			if ((d1 > d2) == (acceleration * speed > 0))
 			{
 				acceleration = -acceleration;
 			}

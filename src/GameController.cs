@@ -259,8 +259,8 @@ public class GameController : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Uses the same thresholds as NextLevel, but only on saved totals. The pack checks are chained
-	/// with else-if, so at most one pack achievement is reported per call.
+	/// Uses the same thresholds as NextLevel, but only on saved totals, and reports each finished
+	/// pack's achievement.
 	/// </summary>
 	public void CheckAchievements()
 	{
@@ -315,7 +315,7 @@ public class GameController : MonoBehaviour
 				Utils.ReportAchievement("ANDROID_ACHIEVEMENT_FIRST_PACK");
 			}
 		}
-		else if (IsPackFinished(1))
+		if (IsPackFinished(1))
 		{
 			if (GameController.instance.getPlatform() == "ios")
 			{
@@ -326,7 +326,7 @@ public class GameController : MonoBehaviour
 				Utils.ReportAchievement("ANDROID_ACHIEVEMENT_SECOND_PACK");
 			}
 		}
-		else if (IsPackFinished(2))
+		if (IsPackFinished(2))
 		{
 			if (GameController.instance.getPlatform() == "ios")
 			{
@@ -530,7 +530,7 @@ public class GameController : MonoBehaviour
 	/// </summary>
 	public void SetDoveCollectedInLevel(int level, int pack, int doves)
 	{
-		if (GetDoveCollectedInLevel (level, pack) < doves)
+		if (!IsDoveCountSavedInLevel (level, pack) || GetDoveCollectedInLevel (level, pack) < doves)
 		{
 			PlayerPrefs.SetInt("doveCollectedInLevel_" + pack + "_" + level, doves);
 			PlayerPrefs.Save ();

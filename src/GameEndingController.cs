@@ -263,6 +263,8 @@ public class GameEndingController : MonoBehaviour {
             }
             else
             {
+                googleLeaderboard.SetActive(true);
+                achievements.SetActive(true);
                 googleLeaderboard.transform.position = new Vector3(Utils.GetCorner(Utils.Corner.BottomLeft).x + 0.24f, -0.8f + socialButtonOffset, -3f);
                 achievements.transform.position = new Vector3(Utils.GetCorner(Utils.Corner.BottomLeft).x + 0.24f + 0.64f, -0.8f + socialButtonOffset, -3f);
                 // Share goes in the middle slot, between the leaderboard and achievements.

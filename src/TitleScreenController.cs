@@ -32,14 +32,14 @@ public class TitleScreenController : MonoBehaviour
 
 	void Update()
 	{
-		if (Input.GetMouseButtonDown(0))
+		if (Input.GetMouseButtonDown(0) && transition.getState() == TransitionController.State.None)
 		{
 			transition.Fade(TransitionController.State.FadeIn);
 			starting = true;
 		}
 		
-		// Fade() is ignored while another fade runs, so the level loads only after the fade-in set
-		// on the tap finishes.
+		// A tap counts once the opening fade-out has ended, so the level loads only after the
+		// fade-in set on the tap finishes.
 		if (starting && transition.getState() == TransitionController.State.None)
 		{
 			Application.LoadLevel("PackSelection");

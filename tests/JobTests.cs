@@ -264,6 +264,13 @@ public class JobTests
 		Assert.Contains("url: http://www.game-site.example/tile-quest", Engine.log);
 		Play.Touch("moreGames");
 		Assert.Contains("url: http://www.game-site.example/games", Engine.log);
+		Ads ads = Engine.objects.Find(obj => obj.name == "ads").GetComponent<Ads>();
+		ads.units[0].image = ads.units[2].image = null;
+		for (int i = 0; i < 130; i++)
+			Game.Touch(0, 0.3f);
+		Assert.Equal(131, Play.Count("url: http://www.game-site.example/tile-quest"));
+		Object.Destroy(ads.GetComponent<BoxCollider2D>());
+		Assert.Null(ads.GetComponent<BoxCollider2D>());
 	}
 
 	[Fact]
@@ -275,7 +282,7 @@ public class JobTests
 		Play.TakeOff();
 		Play.WaitFor("scene: Level");
 		Assert.Equal(0, GameController.instance.GetDoveCollectedInLevel(0, 0));
-		Assert.False(GameController.instance.IsDoveCountSavedInLevel(0, 0));
+		Assert.True(GameController.instance.IsDoveCountSavedInLevel(0, 0));
 		Play.Launch("PackSelection", "", "<levels w=\"4\" h=\"3\"><active>wall:4</active></levels>");
 		Game.Wait(30);
 		Assert.Null(LevelController.getActiveMap().getTile(0, 0));

@@ -53,6 +53,15 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void PackSelectionReportsTheAchievementOfEachFinishedPack()
+	{
+		Play.Launch("PackSelection", "packFinished0=true\npackFinished1=true");
+		Assert.Contains("play-games: achievement ANDROID_ACHIEVEMENT_FIRST_PACK", Engine.log);
+		Assert.Contains("play-games: achievement ANDROID_ACHIEVEMENT_SECOND_PACK", Engine.log);
+		Assert.DoesNotContain("play-games: achievement ANDROID_ACHIEVEMENT_THIRD_PACK", Engine.log);
+	}
+
+	[Fact]
 	public void UnlockNextPackMarksThePackFinishedOnceAndQueuesTheNext()
 	{
 		Play.Launch("PackSelection");
@@ -105,6 +114,20 @@ public class RuleTests
 		Play.TakeOff();
 		Play.WaitFor("sound: sfx/gate");
 		Assert.False(switchTile.connection[0].shadow.renderer.enabled);
+	}
+
+	[Fact]
+	public void FollowingTileTurnsBackTowardThePlayerAndOneWithNoTileUnderItIsSkipped()
+	{
+		Play.Launch("PackSelection", "", "<level w=\"14\" h=\"3\"><bg>-:2,following</bg><active>-:14,following,-:26,start</active>"
+			+ "<path x=\"0\" y=\"1\" pts=\"0,1;13,1\"/></level>");
+		Game.Wait(90);
+		Transform following = LevelController.getActiveMap().getTile(0, 1).tileObject.transform;
+		float ahead = following.position.x;
+		Assert.True(ahead > 0.3f);
+		LevelController.getPlayer().transform.position = new Vector3(0, 0.16f, LevelController.getPlayer().transform.position.z);
+		Game.Wait(5);
+		Assert.True(following.position.x < ahead);
 	}
 
 	[Fact]
