@@ -56,12 +56,9 @@ public class AdsBoxController : MonoBehaviour
 				}
 				while (ads.units[currentAdId].image == null);
 				AdUnit unit = ads.units[currentAdId];
-				if (unit.image != null)
-				{
-					SetSpriteTexture(unit.image);
-					startDisplayingAdTime = Time.timeSinceLevelLoad;
-					Utils.LogCrossPromotionSeen();
-				}
+				SetSpriteTexture(unit.image);
+				startDisplayingAdTime = Time.timeSinceLevelLoad;
+				Utils.LogCrossPromotionSeen();
 			}
 			// Seconds since this ad appeared, used as a ramp: 0.15 s in gives 0.15 / 0.3 = 0.5
 			// brightness, and 3.85 s in gives (4.0 - 3.85) / 0.3 = 0.5 again.
