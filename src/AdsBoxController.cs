@@ -89,7 +89,7 @@ public class AdsBoxController : MonoBehaviour
 		// units at 100 pixels per unit.
 		BoxCollider2D collider = GetComponent<BoxCollider2D>();
 		if (collider == null)
-			collider = gameObject.AddComponent<BoxCollider2D>() as BoxCollider2D;
+			collider = gameObject.AddComponent<BoxCollider2D>();
 		collider.size = new Vector2(spriteRenderer.sprite.bounds.size.x, spriteRenderer.sprite.bounds.size.y);
 	}
 

@@ -92,7 +92,7 @@ public class CameraController : MonoBehaviour
 				GameObject[] clouds = GameObject.FindGameObjectsWithTag("ForegroundCloud");
 				foreach (GameObject cloud in clouds)
 				{
-					CloudColorChanger ccc = cloud.GetComponent<CloudColorChanger>() as CloudColorChanger;
+					CloudColorChanger ccc = cloud.GetComponent<CloudColorChanger>();
 					if (ccc != null)
 					{
 						ccc.SetColor(rand);
@@ -107,7 +107,7 @@ public class CameraController : MonoBehaviour
 				GameObject[] clouds = GameObject.FindGameObjectsWithTag("ForegroundCloud");
 				foreach (GameObject cloud in clouds)
 				{
-					CloudColorChanger ccc = cloud.GetComponent<CloudColorChanger>() as CloudColorChanger;
+					CloudColorChanger ccc = cloud.GetComponent<CloudColorChanger>();
 					if (ccc != null)
 					{
 						ccc.SetColor(2);

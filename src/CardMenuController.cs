@@ -50,7 +50,7 @@ public class CardMenuController : MonoBehaviour
 		if (play.renderer.enabled == true)
 		{
 			UpdateButtons();
-			TextMesh text = doveCountLabel.GetComponent<TextMesh>() as TextMesh;
+			TextMesh text = doveCountLabel.GetComponent<TextMesh>();
 			if (text != null)
 			{
 				doveIcon.transform.position = transform.position + new Vector3(-text.renderer.bounds.size.x + 0.32f, 0.51f, -0.5f);
@@ -174,7 +174,7 @@ public class CardMenuController : MonoBehaviour
 			Utils.GetSpriteRenderer(levelNumber[0]).sprite = digitSprites[(level / 10) % 10];
 			Utils.GetSpriteRenderer(levelNumber[1]).sprite = digitSprites[level % 10];
 		}
-		TextMesh text = doveCountLabel.GetComponent<TextMesh>() as TextMesh;
+		TextMesh text = doveCountLabel.GetComponent<TextMesh>();
 		if (text != null)
 		{
 			if (GameController.instance.IsDoveCountSavedInLevel(level - 1, packId))

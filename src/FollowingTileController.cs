@@ -42,7 +42,7 @@ public class FollowingTileController : MonoBehaviour
 			Vector2 t1 = parent.path.getPosition(t + (speed * Time.deltaTime));
 			Vector2 t2 = parent.path.getPosition(t - (speed * Time.deltaTime));
 			
-			Vector2 p = (Vector2)player.transform.position;
+			Vector2 p = player.transform.position;
 			
 			float d1 = Vector2.Distance (p, t1);
 			float d2 = Vector2.Distance (p, t2);

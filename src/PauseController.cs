@@ -29,7 +29,7 @@ public class PauseController : MonoBehaviour {
 	// Use this for initialization
 	void Start () 
 	{
-		Vector3 corner = (Vector3) Utils.GetCorner(Utils.Corner.TopRight);
+		Vector3 corner = Utils.GetCorner(Utils.Corner.TopRight);
 		transform.position = Camera.main.transform.position + corner + new Vector3(-0.16f, -0.16f, 1f);
 		audio = gameObject.AddComponent<AudioSource>();
 		audio.clip = Resources.Load("sfx/select2") as AudioClip;
@@ -40,7 +40,7 @@ public class PauseController : MonoBehaviour {
 	{
 		// Cleared every frame, so it is true only in frames where the button is held over the cog.
 		cogPressed = false;
-		Vector3 corner = (Vector3) Utils.GetCorner(Utils.Corner.TopRight);
+		Vector3 corner = Utils.GetCorner(Utils.Corner.TopRight);
 		transform.position = Camera.main.transform.position + corner + new Vector3(-0.16f, -0.16f, 1f);
 		bool esc = Input.GetKeyDown(KeyCode.Escape);
 		SpriteRenderer renderer = (SpriteRenderer) GetComponent<Renderer>();
