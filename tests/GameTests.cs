@@ -3,8 +3,8 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test a job, each through the host's scenes and frame loop.</summary>
-public class JobTests
+/// <summary>The game's screens and levels, each played through the host's scenes and frame loop.</summary>
+public class GameTests
 {
 	[Fact]
 	public void LaunchWaitsOnTheTitleThenOpensPackSelectionWithItsMusic()
